@@ -115,10 +115,10 @@ namespace EntityStates.RivenAAState
             {
                 Collider[] enemies = CollectEnemies(base.transform.position + base.characterDirection.forward * offset, scale);
 
-                ColliderDamage(enemies, damageMulti, damageCoef);
-                // Set only after ColliderDamage has run, so the hit sound in ColliderDamage sees
-                // the value left by the previous swing.
+                // Set before ColliderDamage runs, so the hit sound in ColliderDamage plays for this
+                // swing's first hit.
                 passiveHandler.SetEnemiesHit(true);
+                ColliderDamage(enemies, damageMulti, damageCoef);
             }
            
         }

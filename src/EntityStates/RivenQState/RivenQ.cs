@@ -75,10 +75,6 @@ namespace EntityStates.RivenQState
             this.animator = base.GetModelAnimator();
             passiveHandler = GetComponent<RivenPassiveHandler>();
 
-            // attackDuration is still zero here because the switch below sets it, so aim mode
-            // starts with zero duration.
-            base.StartAimMode(this.attackDuration, true);
-
             switch (passiveHandler.GetCurrentQCount())
             {
                 // The duration here is the base combo duration divided by attack speed, with no
@@ -117,6 +113,8 @@ namespace EntityStates.RivenQState
                     }
                     break;
             }
+
+            base.StartAimMode(this.attackDuration, true);
 
             // The count is incremented before both coroutines run, so when they read it after the
             // delay they see the next step's value.
