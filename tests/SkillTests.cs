@@ -120,10 +120,10 @@ namespace Riven.Tests
         public void DoppelgangerBodySpawnsWithRivensFourSkills()
         {
             GameObject doppelganger = this.SpawnEnemy(10f);
+            GenericSkill[] skills = Host.Slots.Select(slot => Host.Skill(doppelganger, slot)).ToArray();
 
-            Assert.Equal(
-                new[] { typeof(RivenAA), typeof(RivenQ), typeof(RivenE), typeof(RivenR) },
-                Host.Slots.Select(slot => Host.Skill(doppelganger, slot)).Select(skill => skill.gameObject == doppelganger ? skill.skillDef.activationState.stateType : null));
+            Assert.All(skills, skill => Assert.Same(doppelganger, skill.gameObject));
+            Assert.Equal(new[] { typeof(RivenAA), typeof(RivenQ), typeof(RivenE), typeof(RivenR) }, skills.Select(skill => skill.skillDef.activationState.stateType));
         }
     }
 }
