@@ -120,7 +120,7 @@ namespace Example
                 int posted = AkSoundEngine.postedEvents.Count;
                 bool taken = Skill(riven, press).ExecuteIfReady();
                 Simulation.Step(Time.fixedDeltaTime);
-                string state = riven.GetComponents<EntityStateMachine>().First(machine => machine.customName == "Weapon").state.GetType().Name;
+                string state = EntityStateMachine.FindByCustomName(riven, "Weapon").state.GetType().Name;
                 Simulation.Step(1f - Time.fixedDeltaTime);
                 CharacterBody body = riven.GetComponent<CharacterBody>();
                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture,

@@ -481,7 +481,7 @@ namespace RoR2
         // lets the skill's priority interrupt it.
         public bool ExecuteIfReady()
         {
-            EntityStateMachine machine = this.gameObject.GetComponents<EntityStateMachine>().First(each => each.customName == this.skillDef.activationStateMachineName);
+            EntityStateMachine machine = EntityStateMachine.FindByCustomName(this.gameObject, this.skillDef.activationStateMachineName);
             if (this.stock < this.skillDef.requiredStock || !machine.CanInterruptState(this.skillDef.interruptPriority))
             {
                 return false;
@@ -518,6 +518,8 @@ namespace RoR2
         private EntityState nextState;
 
         public EntityState state { get; private set; }
+
+        public static EntityStateMachine FindByCustomName(GameObject gameObject, string customName) => gameObject.GetComponents<EntityStateMachine>().First(machine => machine.customName == customName);
 
         // A new state takes over on the next tick.
         public void SetNextState(EntityState newNextState) => this.nextState = newNextState;

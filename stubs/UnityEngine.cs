@@ -194,12 +194,7 @@ namespace UnityEngine
             Component component = (Component)Activator.CreateInstance(componentType);
             component.gameObject = this;
             this.components.Add(component);
-            if (this.activeInHierarchy)
-            {
-                Send(component, "Awake");
-                Send(component, "OnEnable");
-                Send(component, "Start");
-            }
+            this.Activate(new List<Component> { component });
             return component;
         }
 
@@ -251,14 +246,15 @@ namespace UnityEngine
             return copy;
         }
 
-        // Awake and OnEnable of every component in an active hierarchy, then Start of each.
-        internal void Activate()
+        internal void Activate() => this.Activate(this.Hierarchy(true).SelectMany(part => part.components).ToList());
+
+        // Awake and OnEnable of each component, then Start of each, when the object is active.
+        private void Activate(List<Component> all)
         {
             if (!this.activeInHierarchy)
             {
                 return;
             }
-            List<Component> all = this.Hierarchy(true).SelectMany(part => part.components).ToList();
             foreach (Component component in all)
             {
                 Send(component, "Awake");
