@@ -49,6 +49,17 @@ namespace Riven.Tests
         }
 
         [Fact]
+        public void PrimaryStillHitsWhenAttackSpeedMakesTheSwingShorterThanTheBaseHitDelay()
+        {
+            GameObject enemy = this.SpawnEnemy(4f);
+            float health = Host.Health(enemy);
+            this.riven.GetComponent<CharacterBody>().baseAttackSpeed = 5f;
+
+            Assert.True(this.Press("primary"));
+            Assert.Equal(health - 4f * this.DamageStat, Host.Health(enemy));
+        }
+
+        [Fact]
         public void SecondaryCastsDealRisingDamageAndTheThirdSpendsTheStock()
         {
             GameObject enemy = this.SpawnEnemy(15f);

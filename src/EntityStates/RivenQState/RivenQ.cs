@@ -182,10 +182,10 @@ namespace EntityStates.RivenQState
             if (!exitedState)
             {
                 Collider[] enemies = CollectEnemies(base.transform.position + base.characterDirection.forward * offset, scale);
-                ColliderDamage(enemies, damageMulti, damageCoef);
-                // The flag is set just before the switch, so exactly one hit sound plays per
-                // check, whether or not anything was hit.
-                passiveHandler.SetEnemiesHit(true);
+                bool enemiesHit = ColliderDamage(enemies, damageMulti, damageCoef);
+                // The flag is set just before the switch, so one hit sound plays per check that
+                // hit something, and none on a miss.
+                passiveHandler.SetEnemiesHit(enemiesHit);
 
                 // This reads the already incremented count, so the sound in case 1 belongs to the
                 // third slash.
