@@ -84,13 +84,13 @@ namespace EntityStates.RivenAAState
             if (passiveHandler.GetEmpoweredAuto())
             {
                 // The hit sphere is 7 units wide, so it has a radius of 3.5, centred 3 units ahead
-                // of the body, and is checked 0.15 s in at an attack speed of 1; the delay shrinks
-                // with attack speed as the swing does, so the check always falls inside it.
-                base.characterBody.StartCoroutine(SphereDamageHandler(0.15f / attackSpeedStat, attackDamage * 1.5f, 3f, hitSphereScale, 1f));
+                // of the body, and is checked 0.15 s in, or halfway through a swing shorter than
+                // 0.3 s, so the check always falls inside the swing.
+                base.characterBody.StartCoroutine(SphereDamageHandler(Math.Min(0.15f, this.attackDuration / 2), attackDamage * 1.5f, 3f, hitSphereScale, 1f));
             }
             else
             {
-                base.characterBody.StartCoroutine(SphereDamageHandler(0.15f / attackSpeedStat, attackDamage, 3f, hitSphereScale, 1f));
+                base.characterBody.StartCoroutine(SphereDamageHandler(Math.Min(0.15f, this.attackDuration / 2), attackDamage, 3f, hitSphereScale, 1f));
             }
 
             // The count is advanced after the current case is read, so the next attack plays the
