@@ -133,25 +133,25 @@ namespace EntityStates.RivenAAState
             
             foreach (Collider singleEnemy in enemies)
             {
-                HurtBox hurtBox2 = singleEnemy.GetComponentInChildren<HurtBox>();
+                HurtBox hurtBox = singleEnemy.GetComponentInChildren<HurtBox>();
                 // A hit is skipped when it belongs to this character, to a HurtBoxGroup already
                 // hit in this swing, or to the attacker's own team.
-                if (!(hurtBox2 == null) && !(hurtBox2.healthComponent == base.healthComponent) && alreadyHit.Where(x => x == hurtBox2.hurtBoxGroup).Count() <= 0 && hurtBox2.teamIndex != teamComponent.teamIndex)
+                if (hurtBox != null && hurtBox.healthComponent != base.healthComponent && alreadyHit.Where(x => x == hurtBox.hurtBoxGroup).Count() <= 0 && hurtBox.teamIndex != teamComponent.teamIndex)
                 {
-                    hit = hurtBox2;
-                    alreadyHit.Add(hurtBox2.hurtBoxGroup);
+                    hit = hurtBox;
+                    alreadyHit.Add(hurtBox.hurtBoxGroup);
                     ServerDamageContainer sdc = new ServerDamageContainer(new DamageInfo
                     {
                         damage = this.damageStat * damageMulti,
                         attacker = base.gameObject,
                         procCoefficient = coeff,
-                        position = hurtBox2.transform.position,
+                        position = hurtBox.transform.position,
                         crit = base.RollCrit()
-                    }, hurtBox2.healthComponent.gameObject);
+                    }, hurtBox.healthComponent.gameObject);
                     // Damage is sent as a request for the server to apply, not applied locally.
                     NetRequestDoDamage.Invoke(sdc);
 
-                    Vector3 point2 = hurtBox2.collider.ClosestPoint(base.transform.position);
+                    Vector3 point2 = hurtBox.collider.ClosestPoint(base.transform.position);
                     // The hit sound plays at most once per swing, because the flag is cleared
                     // straight after it plays.
                     if (passiveHandler.GetEnemiesHit())

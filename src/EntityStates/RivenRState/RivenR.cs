@@ -97,8 +97,8 @@ namespace EntityStates.RivenRState
                         Transform modelTransform = this.modelLocator.modelBaseTransform;
                         // The effect is spawned one unit above the model base and one unit along
                         // its forward vector.
-                        GameObject newEffect2 = GameObject.Instantiate(rivenRFXPrefab, new Vector3(modelTransform.position.x, modelTransform.position.y + 1, modelTransform.position.z) + modelTransform.forward, modelTransform.rotation);
-                        newEffect2.transform.Rotate(GetAimRay().direction.x - 90f, GetAimRay().direction.y - 90f, GetAimRay().direction.z);
+                        GameObject newEffect = GameObject.Instantiate(rivenRFXPrefab, new Vector3(modelTransform.position.x, modelTransform.position.y + 1, modelTransform.position.z) + modelTransform.forward, modelTransform.rotation);
+                        newEffect.transform.Rotate(GetAimRay().direction.x - 90f, GetAimRay().direction.y - 90f, GetAimRay().direction.z);
                         
                         // The charge is deducted here by hand, so only the second cast costs a
                         // stock.
@@ -148,27 +148,27 @@ namespace EntityStates.RivenRState
             
             foreach (Collider singleEnemy in enemies)
             {
-                HurtBox hurtBox2 = singleEnemy.GetComponentInChildren<HurtBox>();
+                HurtBox hurtBox = singleEnemy.GetComponentInChildren<HurtBox>();
                 // A hit is skipped when it belongs to this character, to a HurtBoxGroup already
                 // hit in this swing, or to the attacker's own team, so each target is damaged at
                 // most once per check even with several colliders.
-                if (!(hurtBox2 == null) && !(hurtBox2.healthComponent == base.healthComponent) && alreadyHit.Where(x => x == hurtBox2.hurtBoxGroup).Count() <= 0 && hurtBox2.teamIndex != teamComponent.teamIndex)
+                if (hurtBox != null && hurtBox.healthComponent != base.healthComponent && alreadyHit.Where(x => x == hurtBox.hurtBoxGroup).Count() <= 0 && hurtBox.teamIndex != teamComponent.teamIndex)
                 {
-                    hit = hurtBox2;
-                    alreadyHit.Add(hurtBox2.hurtBoxGroup);
+                    hit = hurtBox;
+                    alreadyHit.Add(hurtBox.hurtBoxGroup);
                     ServerDamageContainer sdc = new ServerDamageContainer(new DamageInfo
                     {
                         damage = this.damageStat * damageMulti,
                         attacker = base.gameObject,
                         procCoefficient = coeff,
-                        position = hurtBox2.transform.position,
+                        position = hurtBox.transform.position,
                         crit = base.RollCrit()
-                    }, hurtBox2.healthComponent.gameObject);
+                    }, hurtBox.healthComponent.gameObject);
                     // Damage is not applied here; it is packed and sent as a request for the
                     // server to apply.
                     NetRequestDoDamage.Invoke(sdc);
 
-                    Vector3 point2 = hurtBox2.collider.ClosestPoint(base.transform.position);
+                    Vector3 point2 = hurtBox.collider.ClosestPoint(base.transform.position);
 
                 }
             }
