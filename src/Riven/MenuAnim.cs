@@ -36,7 +36,7 @@ namespace Riven
             float length = animator.GetCurrentAnimatorStateInfo(layerIndex).length;
             // Scales playback so the clip lasts the given duration, e.g. a 2 s clip with duration
             // 1 plays at rate 2.
-            animator.SetFloat(playbackRateParam, length / (duration));
+            animator.SetFloat(playbackRateParam, length / duration);
         }
     }
 }

@@ -833,9 +833,8 @@ namespace Riven
             primaryFamily.variants = new SkillFamily.Variant[1];
             LoadoutAPI.AddSkillFamily(primaryFamily);
             Reflection.SetFieldValue(component.special, "_skillFamily", primaryFamily);
-            SkillFamily skillFamily1 = component.special.skillFamily;
 
-            skillFamily1.variants[0] = new SkillFamily.Variant
+            component.special.skillFamily.variants[0] = new SkillFamily.Variant
             {
                 skillDef = mySkillDef2,
                 unlockableName = "",
@@ -948,9 +947,8 @@ namespace Riven
             primaryFamily.variants = new SkillFamily.Variant[1];
             LoadoutAPI.AddSkillFamily(primaryFamily);
             Reflection.SetFieldValue(component.utility, "_skillFamily", primaryFamily);
-            SkillFamily skillFamily1 = component.utility.skillFamily;
 
-            skillFamily1.variants[0] = new SkillFamily.Variant
+            component.utility.skillFamily.variants[0] = new SkillFamily.Variant
             {
                 skillDef = mySkillDef3,
                 unlockableName = "",
@@ -968,8 +966,7 @@ namespace Riven
             };
 
 
-            CharacterMaster component2 = doppelganger.GetComponent<CharacterMaster>();
-            component2.bodyPrefab = rivenPrefab;
+            doppelganger.GetComponent<CharacterMaster>().bodyPrefab = rivenPrefab;
         }
 
         private void RegisterBuff()

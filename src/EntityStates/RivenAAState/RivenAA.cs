@@ -102,11 +102,8 @@ namespace EntityStates.RivenAAState
 
         private Collider[] CollectEnemies(Vector3 position, Vector3 scale)
         {
-            Vector3 point = position;
             float radius = scale.x / 2;
-            LayerIndex layer = LayerIndex.entityPrecise;
-            int mask = layer.mask;
-            return Physics.OverlapSphere(point, radius, mask);
+            return Physics.OverlapSphere(position, radius, LayerIndex.entityPrecise.mask);
         }
 
         private IEnumerator SphereDamageHandler(float delay, float damageMulti, float offset, Vector3 scale, float damageCoef)
@@ -129,7 +126,6 @@ namespace EntityStates.RivenAAState
             // Colliders without a HurtBox on their own object are dropped before the loop.
             IEnumerable<Collider> enemies = array.Where(x => x.GetComponent<HurtBox>() != null);
             List<HurtBoxGroup> alreadyHit = new List<HurtBoxGroup>();
-            HurtBox hit = null;
             
             foreach (Collider singleEnemy in enemies)
             {
@@ -138,7 +134,6 @@ namespace EntityStates.RivenAAState
                 // hit in this swing, or to the attacker's own team.
                 if (hurtBox != null && hurtBox.healthComponent != base.healthComponent && alreadyHit.Where(x => x == hurtBox.hurtBoxGroup).Count() <= 0 && hurtBox.teamIndex != teamComponent.teamIndex)
                 {
-                    hit = hurtBox;
                     alreadyHit.Add(hurtBox.hurtBoxGroup);
                     ServerDamageContainer sdc = new ServerDamageContainer(new DamageInfo
                     {
@@ -151,7 +146,6 @@ namespace EntityStates.RivenAAState
                     // Damage is sent as a request for the server to apply, not applied locally.
                     NetRequestDoDamage.Invoke(sdc);
 
-                    Vector3 point2 = hurtBox.collider.ClosestPoint(base.transform.position);
                     // The hit sound plays at most once per swing, because the flag is cleared
                     // straight after it plays.
                     if (passiveHandler.GetEnemiesHit())

@@ -43,9 +43,9 @@ namespace EntityStates.RivenEState
             global::AkSoundEngine.PostEvent(84696442, base.gameObject);
             global::AkSoundEngine.PostEvent(2973225251, base.gameObject);
 
-            base.PlayAnimation("FullBody, Override", animDashName, "GroundLight.playbackRate", 0.2f);
+            base.PlayAnimation("FullBody, Override", animDashName, "GroundLight.playbackRate", dashTime);
 
-            aimDir = (GetAimRay().direction).normalized;
+            aimDir = GetAimRay().direction.normalized;
 
             kineMotor = GetComponent<KinematicCharacterMotor>();
             thisInstance = GetComponent<NetworkIdentity>();

@@ -69,7 +69,7 @@ namespace EntityStates.RivenQState
             this.netTriggerContainer = new ClientAnimatorTriggerContainer();
             this.netTriggerContainer.characterDirection = base.characterDirection.gameObject;
 
-            aimDir = (GetAimRay().direction).normalized;
+            aimDir = GetAimRay().direction.normalized;
 
             kineMotor = GetComponent<KinematicCharacterMotor>();
             this.animator = base.GetModelAnimator();
@@ -128,11 +128,8 @@ namespace EntityStates.RivenQState
 
         private Collider[] CollectEnemies(Vector3 position, Vector3 scale)
         {
-            Vector3 point = position;
             float radius = scale.x / 2;
-            LayerIndex layer = LayerIndex.entityPrecise;
-            int mask = layer.mask;
-            return Physics.OverlapSphere(point, radius, mask);
+            return Physics.OverlapSphere(position, radius, LayerIndex.entityPrecise.mask);
         }
 
         /// <summary>
@@ -220,7 +217,6 @@ namespace EntityStates.RivenQState
         {
             IEnumerable<Collider> enemies = array.Where(x => x.GetComponent<HurtBox>() != null);
             List<HurtBoxGroup> alreadyHit = new List<HurtBoxGroup>();
-            HurtBox hit = null;
 
             foreach (Collider singleEnemy in enemies)
             {
@@ -229,7 +225,6 @@ namespace EntityStates.RivenQState
                 // hit in this swing, or to the attacker's own team.
                 if (hurtBox != null && hurtBox.healthComponent != base.healthComponent && alreadyHit.Where(x => x == hurtBox.hurtBoxGroup).Count() <= 0 && hurtBox.teamIndex != teamComponent.teamIndex)
                 {
-                    hit = hurtBox;
                     alreadyHit.Add(hurtBox.hurtBoxGroup);
                     ServerDamageContainer sdc = new ServerDamageContainer(new DamageInfo
                     {
@@ -241,9 +236,6 @@ namespace EntityStates.RivenQState
                     }, hurtBox.healthComponent.gameObject);
                     // Damage is sent as a request for the server to apply.
                     NetRequestDoDamage.Invoke(sdc);
-
-                    Vector3 point2 = hurtBox.collider.ClosestPoint(base.transform.position);
-
                 }
             }
 

@@ -114,13 +114,10 @@ namespace EntityStates.RivenRState
 
         private Collider[] CollectEnemies(Vector3 position, Vector3 scale)
         {
-            Vector3 point = position;
             // Only the x component of the scale is used, as the sphere's diameter: 50 gives a
             // radius of 25, so the y and z values play no part.
             float radius = scale.x / 2;
-            LayerIndex layer = LayerIndex.entityPrecise;
-            int mask = layer.mask;
-            return Physics.OverlapSphere(point, radius, mask);
+            return Physics.OverlapSphere(position, radius, LayerIndex.entityPrecise.mask);
         }
 
         /// <summary>
@@ -144,7 +141,6 @@ namespace EntityStates.RivenRState
             // Colliders without a HurtBox on their own object are dropped before the loop.
             IEnumerable<Collider> enemies = array.Where(x => x.GetComponent<HurtBox>() != null);
             List<HurtBoxGroup> alreadyHit = new List<HurtBoxGroup>();
-            HurtBox hit = null;
             
             foreach (Collider singleEnemy in enemies)
             {
@@ -154,7 +150,6 @@ namespace EntityStates.RivenRState
                 // most once per check even with several colliders.
                 if (hurtBox != null && hurtBox.healthComponent != base.healthComponent && alreadyHit.Where(x => x == hurtBox.hurtBoxGroup).Count() <= 0 && hurtBox.teamIndex != teamComponent.teamIndex)
                 {
-                    hit = hurtBox;
                     alreadyHit.Add(hurtBox.hurtBoxGroup);
                     ServerDamageContainer sdc = new ServerDamageContainer(new DamageInfo
                     {
@@ -167,9 +162,6 @@ namespace EntityStates.RivenRState
                     // Damage is not applied here; it is packed and sent as a request for the
                     // server to apply.
                     NetRequestDoDamage.Invoke(sdc);
-
-                    Vector3 point2 = hurtBox.collider.ClosestPoint(base.transform.position);
-
                 }
             }
 

@@ -19,7 +19,7 @@ namespace EntityStates.RivenStates
             base.OnEnter();
             modelTransform = GetModelTransform();
 
-            if ((bool)modelTransform) childLocator = modelTransform.GetComponent<ChildLocator>();
+            if (modelTransform) childLocator = modelTransform.GetComponent<ChildLocator>();
 
             base.PlayAnimation("FullBody, Override", "Idle", "Idle.playbackRate", duration);
             // The transition is queued immediately, so the duration only sets the animation's
