@@ -15,7 +15,7 @@ namespace Riven
             this.StartCoroutine(this.SpawnAnim());
         }
 
-        private System.Collections.IEnumerator SpawnAnim()
+        private IEnumerator SpawnAnim()
         {
             var animator = GetComponentInChildren<Animator>();
 

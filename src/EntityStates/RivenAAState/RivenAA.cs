@@ -150,7 +150,7 @@ namespace EntityStates.RivenAAState
                     // straight after it plays.
                     if (passiveHandler.GetEnemiesHit())
                     {
-                        global::AkSoundEngine.PostEvent(1083202463, base.gameObject);
+                        AkSoundEngine.PostEvent(1083202463, base.gameObject);
                         passiveHandler.SetEnemiesHit(false);
                     }
                 }

@@ -40,8 +40,8 @@ namespace EntityStates.RivenEState
 
             if (!base.isAuthority) return;
 
-            global::AkSoundEngine.PostEvent(84696442, base.gameObject);
-            global::AkSoundEngine.PostEvent(2973225251, base.gameObject);
+            AkSoundEngine.PostEvent(84696442, base.gameObject);
+            AkSoundEngine.PostEvent(2973225251, base.gameObject);
 
             base.PlayAnimation("FullBody, Override", animDashName, "GroundLight.playbackRate", dashTime);
 

@@ -82,16 +82,16 @@ namespace EntityStates.RivenQState
                 case 1:
                     this.attackDuration = GroundLight.baseComboAttackDuration / attackSpeedStat;
                     base.PlayAnimation("FullBody, Override", "ExampleSurvivorQ1", "ExampleSurvivorQ.playbackRate", this.attackDuration);
-                    global::AkSoundEngine.PostEvent(1618416667, base.gameObject);
-                    global::AkSoundEngine.PostEvent(2371235202, base.gameObject);
+                    AkSoundEngine.PostEvent(1618416667, base.gameObject);
+                    AkSoundEngine.PostEvent(2371235202, base.gameObject);
                     dmgCheckDelay = 0.15f;
                     attackCoef = 1.5f;
                     break;
                 case 2:
                     this.attackDuration = GroundLight.baseComboAttackDuration / attackSpeedStat;
                     base.PlayAnimation("FullBody, Override", "ExampleSurvivorQ2", "ExampleSurvivorQ.playbackRate", this.attackDuration);
-                    global::AkSoundEngine.PostEvent(1618416664, base.gameObject);
-                    global::AkSoundEngine.PostEvent(2371235202, base.gameObject);
+                    AkSoundEngine.PostEvent(1618416664, base.gameObject);
+                    AkSoundEngine.PostEvent(2371235202, base.gameObject);
                     dmgCheckDelay = 0.15f;
                     attackCoef = 2;
                     break;
@@ -101,8 +101,8 @@ namespace EntityStates.RivenQState
 
                     Transform modelTransform = this.modelLocator.modelBaseTransform;
                     
-                    global::AkSoundEngine.PostEvent(1618416665, base.gameObject);
-                    global::AkSoundEngine.PostEvent(2371235202, base.gameObject);
+                    AkSoundEngine.PostEvent(1618416665, base.gameObject);
+                    AkSoundEngine.PostEvent(2371235202, base.gameObject);
                     dmgCheckDelay = 0.15f;
                     attackCoef = 4;
 
@@ -191,21 +191,21 @@ namespace EntityStates.RivenQState
                     case 1:
                         if (passiveHandler.GetEnemiesHit())
                         {
-                            global::AkSoundEngine.PostEvent(2298674452, base.gameObject);
+                            AkSoundEngine.PostEvent(2298674452, base.gameObject);
                             passiveHandler.SetEnemiesHit(false);
                         }
                         break;
                     case 2:
                         if (passiveHandler.GetEnemiesHit())
                         {
-                            global::AkSoundEngine.PostEvent(1748320114, base.gameObject);
+                            AkSoundEngine.PostEvent(1748320114, base.gameObject);
                             passiveHandler.SetEnemiesHit(false);
                         }
                         break;
                     case 3:
                         if (passiveHandler.GetEnemiesHit())
                         {
-                            global::AkSoundEngine.PostEvent(471597535, base.gameObject);
+                            AkSoundEngine.PostEvent(471597535, base.gameObject);
                             passiveHandler.SetEnemiesHit(false);
                         }
                         break;
