@@ -745,18 +745,18 @@ namespace Riven
         }
         private void SkillSetup()
         {
-            foreach (GenericSkill obj in rivenPrefab.GetComponentsInChildren<GenericSkill>())
+            foreach (GenericSkill skill in rivenPrefab.GetComponentsInChildren<GenericSkill>())
             {
-                DestroyImmediate(obj);
+                DestroyImmediate(skill);
             }
 
             this.PassiveSetup();
-            this.AASetup();
             this.PrimarySetup();
             this.SecondarySetup();
+            this.UtilitySetup();
             this.SpecialSetup();
         }
-        private void AASetup()
+        private void PrimarySetup()
         {
             SkillLocator component = rivenPrefab.GetComponent<SkillLocator>();
 
@@ -829,10 +829,10 @@ namespace Riven
 
             component.special = rivenPrefab.AddComponent<GenericSkill>();
 
-            SkillFamily primaryFamily = ScriptableObject.CreateInstance<SkillFamily>();
-            primaryFamily.variants = new SkillFamily.Variant[1];
-            LoadoutAPI.AddSkillFamily(primaryFamily);
-            Reflection.SetFieldValue(component.special, "_skillFamily", primaryFamily);
+            SkillFamily specialFamily = ScriptableObject.CreateInstance<SkillFamily>();
+            specialFamily.variants = new SkillFamily.Variant[1];
+            LoadoutAPI.AddSkillFamily(specialFamily);
+            Reflection.SetFieldValue(component.special, "_skillFamily", specialFamily);
 
             component.special.skillFamily.variants[0] = new SkillFamily.Variant
             {
@@ -865,7 +865,7 @@ namespace Riven
             component.passiveSkill.skillDescriptionToken = "RIVEN_PASSIVE_DESCRIPTION";
             component.passiveSkill.icon = Assets.icon1;
         }
-        private void PrimarySetup()
+        private void SecondarySetup()
         {
             SkillLocator component = rivenPrefab.GetComponent<SkillLocator>();
 
@@ -900,10 +900,10 @@ namespace Riven
 
             component.secondary = rivenPrefab.AddComponent<GenericSkill>();
 
-            SkillFamily primaryFamily = ScriptableObject.CreateInstance<SkillFamily>();
-            primaryFamily.variants = new SkillFamily.Variant[1];
-            LoadoutAPI.AddSkillFamily(primaryFamily);
-            Reflection.SetFieldValue(component.secondary, "_skillFamily", primaryFamily);
+            SkillFamily secondaryFamily = ScriptableObject.CreateInstance<SkillFamily>();
+            secondaryFamily.variants = new SkillFamily.Variant[1];
+            LoadoutAPI.AddSkillFamily(secondaryFamily);
+            Reflection.SetFieldValue(component.secondary, "_skillFamily", secondaryFamily);
 
             component.secondary.skillFamily.variants[0] = new SkillFamily.Variant
             {
@@ -912,7 +912,7 @@ namespace Riven
                 viewableNode = new ViewablesCatalog.Node(mySkillDef2.skillNameToken, false, null)
             };
         }
-        private void SecondarySetup()
+        private void UtilitySetup()
         {
             SkillLocator component = rivenPrefab.GetComponent<SkillLocator>();
 
@@ -943,10 +943,10 @@ namespace Riven
             LoadoutAPI.AddSkillDef(mySkillDef3);
             component.utility = rivenPrefab.AddComponent<GenericSkill>();
 
-            SkillFamily primaryFamily = ScriptableObject.CreateInstance<SkillFamily>();
-            primaryFamily.variants = new SkillFamily.Variant[1];
-            LoadoutAPI.AddSkillFamily(primaryFamily);
-            Reflection.SetFieldValue(component.utility, "_skillFamily", primaryFamily);
+            SkillFamily utilityFamily = ScriptableObject.CreateInstance<SkillFamily>();
+            utilityFamily.variants = new SkillFamily.Variant[1];
+            LoadoutAPI.AddSkillFamily(utilityFamily);
+            Reflection.SetFieldValue(component.utility, "_skillFamily", utilityFamily);
 
             component.utility.skillFamily.variants[0] = new SkillFamily.Variant
             {
