@@ -67,10 +67,10 @@ namespace Riven
             public DamageInfo damage;
             public GameObject enemyGO;
             private HealthComponent _healthComponent;
-            public ServerDamageContainer(DamageInfo damage, GameObject enemyHurboxGO)
+            public ServerDamageContainer(DamageInfo damage, GameObject enemyGO)
             {
                 this.damage = damage;
-                enemyGO = enemyHurboxGO;
+                this.enemyGO = enemyGO;
             }
             public void DealDamage()
             {
@@ -260,35 +260,35 @@ namespace Riven
         }
 
         [Server]
-        private void RPCHandleServerDamage(NetworkUser arg1, ServerDamageContainer arg2)
+        private void RPCHandleServerDamage(NetworkUser sender, ServerDamageContainer container)
         {
             try
             {
-                arg2.DealDamage();
+                container.DealDamage();
             }
             catch (Exception)
             {
             }
         }
         [Server]
-        private void RPCHandleServerBuff(NetworkUser arg1, ServerBuffContainer arg2)
+        private void RPCHandleServerBuff(NetworkUser sender, ServerBuffContainer container)
         {
             try
             {
-                arg2.Execute();
+                container.Execute();
             }
             catch (Exception)
             {
             }
         }
         [Server]
-        private void RPCHandleServerToClientFx(NetworkUser arg1, ClientFxContainer arg2)
+        private void RPCHandleServerToClientFx(NetworkUser sender, ClientFxContainer container)
         {
             foreach (NetworkUser networkUser in NetworkUser.readOnlyInstancesList)
             {
                 try
                 {
-                    NetRequestSpawnFx.Invoke(arg2, networkUser);
+                    NetRequestSpawnFx.Invoke(container, networkUser);
                 }
                 catch (Exception)
                 {
@@ -296,13 +296,13 @@ namespace Riven
             }
         }
         [Client]
-        private void RPCHandleClientFx(NetworkUser arg1, ClientFxContainer arg2)
+        private void RPCHandleClientFx(NetworkUser sender, ClientFxContainer container)
         {
             try
             {
-                StartCoroutine(RPCPlayFx(Assets.MainAssetBundle.LoadAsset<GameObject>(arg2.prefabName),
-                       arg2.position, arg2.rotation, 
-                       arg2.emissionLife, arg2.destroyLife));
+                StartCoroutine(RPCPlayFx(Assets.MainAssetBundle.LoadAsset<GameObject>(container.prefabName),
+                       container.position, container.rotation, 
+                       container.emissionLife, container.destroyLife));
             }
             catch (Exception)
             {
@@ -324,14 +324,14 @@ namespace Riven
             }
         }
         [Server]
-        private void RPCHandleServerAnimBool(NetworkUser arg1, ClientAnimatorBoolContainer arg2)
+        private void RPCHandleServerAnimBool(NetworkUser sender, ClientAnimatorBoolContainer container)
         {
             try
             {
                 foreach (NetworkUser networkUser in NetworkUser.readOnlyInstancesList)
                 {
-                    if (arg1 == null || arg1.netId != networkUser.netId)
-                        NetClientRequestAnimBool.Invoke(arg2, networkUser);
+                    if (sender == null || sender.netId != networkUser.netId)
+                        NetClientRequestAnimBool.Invoke(container, networkUser);
                 }
             }
             catch (Exception)
@@ -339,25 +339,25 @@ namespace Riven
             }
         }
         [Client]
-        private void RPCHandleClientAnimBool(NetworkUser arg1, ClientAnimatorBoolContainer arg2)
+        private void RPCHandleClientAnimBool(NetworkUser sender, ClientAnimatorBoolContainer container)
         {
             try
             {
-                arg2.Execute();
+                container.Execute();
             }
             catch (Exception)
             {
             }
         }
         [Server]
-        private void RPCHandleServerAnimFloat(NetworkUser arg1, ClientAnimatorFloatContainer arg2)
+        private void RPCHandleServerAnimFloat(NetworkUser sender, ClientAnimatorFloatContainer container)
         {
             try
             {
                 foreach (NetworkUser networkUser in NetworkUser.readOnlyInstancesList)
                 {
-                    if (arg1 == null || arg1.netId != networkUser.netId)
-                        NetClientRequestAnimFloat.Invoke(arg2, networkUser);
+                    if (sender == null || sender.netId != networkUser.netId)
+                        NetClientRequestAnimFloat.Invoke(container, networkUser);
                 }
             }
             catch (Exception)
@@ -365,25 +365,25 @@ namespace Riven
             }
         }
         [Client]
-        private void RPCHandleClientAnimFloat(NetworkUser arg1, ClientAnimatorFloatContainer arg2)
+        private void RPCHandleClientAnimFloat(NetworkUser sender, ClientAnimatorFloatContainer container)
         {
             try
             {
-                arg2.Execute();
+                container.Execute();
             }
             catch (Exception)
             {
             }
         }
         [Server]
-        private void RPCHandleServerAnimTrigger(NetworkUser arg1, ClientAnimatorTriggerContainer arg2)
+        private void RPCHandleServerAnimTrigger(NetworkUser sender, ClientAnimatorTriggerContainer container)
         {
             try
             {
                 foreach (NetworkUser networkUser in NetworkUser.readOnlyInstancesList)
                 {
-                    if (arg1 == null || arg1.netId != networkUser.netId)
-                        NetClientRequestAnimTrigger.Invoke(arg2, networkUser);
+                    if (sender == null || sender.netId != networkUser.netId)
+                        NetClientRequestAnimTrigger.Invoke(container, networkUser);
                 }
             }
             catch (Exception)
@@ -391,11 +391,11 @@ namespace Riven
             }
         }
         [Client]
-        private void RPCHandleClientAnimTrigger(NetworkUser arg1, ClientAnimatorTriggerContainer arg2)
+        private void RPCHandleClientAnimTrigger(NetworkUser sender, ClientAnimatorTriggerContainer container)
         {
             try
             {
-                arg2.Execute();
+                container.Execute();
             }
             catch (Exception)
             {
@@ -425,25 +425,25 @@ namespace Riven
             var netInstance = MiniRpc.CreateInstance(MODUID);
 
             if (NetRequestDoDamage == null)
-                NetRequestDoDamage = netInstance.RegisterAction(Target.Server, (NetworkUser arg1, ServerDamageContainer arg2) => RPCHandleServerDamage(arg1, arg2));
+                NetRequestDoDamage = netInstance.RegisterAction(Target.Server, (NetworkUser sender, ServerDamageContainer container) => RPCHandleServerDamage(sender, container));
             if (NetRequestGiveBuff == null)
-                NetRequestGiveBuff = netInstance.RegisterAction(Target.Server, (NetworkUser arg1, ServerBuffContainer arg2) => RPCHandleServerBuff(arg1, arg2));
+                NetRequestGiveBuff = netInstance.RegisterAction(Target.Server, (NetworkUser sender, ServerBuffContainer container) => RPCHandleServerBuff(sender, container));
             if (NetRequestSpawnFx == null)
-                NetRequestSpawnFx = netInstance.RegisterAction(Target.Client, (NetworkUser arg1, ClientFxContainer arg2) => RPCHandleClientFx(arg1, arg2));
+                NetRequestSpawnFx = netInstance.RegisterAction(Target.Client, (NetworkUser sender, ClientFxContainer container) => RPCHandleClientFx(sender, container));
             if (NetServerRequestSpawnFx == null)
-                NetServerRequestSpawnFx = netInstance.RegisterAction(Target.Server, (NetworkUser arg1, ClientFxContainer arg2) => RPCHandleServerToClientFx(arg1, arg2));
+                NetServerRequestSpawnFx = netInstance.RegisterAction(Target.Server, (NetworkUser sender, ClientFxContainer container) => RPCHandleServerToClientFx(sender, container));
             if (NetServerRequestAnimBool == null)
-                NetServerRequestAnimBool = netInstance.RegisterAction(Target.Server, (NetworkUser arg1, ClientAnimatorBoolContainer arg2) => RPCHandleServerAnimBool(arg1, arg2));
+                NetServerRequestAnimBool = netInstance.RegisterAction(Target.Server, (NetworkUser sender, ClientAnimatorBoolContainer container) => RPCHandleServerAnimBool(sender, container));
             if (NetClientRequestAnimBool == null)
-                NetClientRequestAnimBool = netInstance.RegisterAction(Target.Client, (NetworkUser arg1, ClientAnimatorBoolContainer arg2) => RPCHandleClientAnimBool(arg1, arg2));
+                NetClientRequestAnimBool = netInstance.RegisterAction(Target.Client, (NetworkUser sender, ClientAnimatorBoolContainer container) => RPCHandleClientAnimBool(sender, container));
             if (NetServerRequestAnimFloat == null)
-                NetServerRequestAnimFloat = netInstance.RegisterAction(Target.Server, (NetworkUser arg1, ClientAnimatorFloatContainer arg2) => RPCHandleServerAnimFloat(arg1, arg2));
+                NetServerRequestAnimFloat = netInstance.RegisterAction(Target.Server, (NetworkUser sender, ClientAnimatorFloatContainer container) => RPCHandleServerAnimFloat(sender, container));
             if (NetClientRequestAnimFloat == null)
-                NetClientRequestAnimFloat = netInstance.RegisterAction(Target.Client, (NetworkUser arg1, ClientAnimatorFloatContainer arg2) => RPCHandleClientAnimFloat(arg1, arg2));
+                NetClientRequestAnimFloat = netInstance.RegisterAction(Target.Client, (NetworkUser sender, ClientAnimatorFloatContainer container) => RPCHandleClientAnimFloat(sender, container));
             if (NetServerRequestAnimTrigger == null)
-                NetServerRequestAnimTrigger = netInstance.RegisterAction(Target.Server, (NetworkUser arg1, ClientAnimatorTriggerContainer arg2) => RPCHandleServerAnimTrigger(arg1, arg2));
+                NetServerRequestAnimTrigger = netInstance.RegisterAction(Target.Server, (NetworkUser sender, ClientAnimatorTriggerContainer container) => RPCHandleServerAnimTrigger(sender, container));
             if (NetClientRequestAnimTrigger == null)
-                NetClientRequestAnimTrigger = netInstance.RegisterAction(Target.Client, (NetworkUser arg1, ClientAnimatorTriggerContainer arg2) => RPCHandleClientAnimTrigger(arg1, arg2));
+                NetClientRequestAnimTrigger = netInstance.RegisterAction(Target.Client, (NetworkUser sender, ClientAnimatorTriggerContainer container) => RPCHandleClientAnimTrigger(sender, container));
         }
 
         private static GameObject CreateModel(GameObject main)

@@ -30,9 +30,9 @@ namespace Riven
             return areEnemiesHitbyAA;
         }
 
-        public void SetEnemiesHit(bool inBool)
+        public void SetEnemiesHit(bool enemiesHit)
         {
-            areEnemiesHitbyAA = inBool;
+            areEnemiesHitbyAA = enemiesHit;
         }
 
         //The function below is used to keep track of the basic attack and will reset attack back to 1 after it has been performed 2 times
