@@ -586,11 +586,7 @@ namespace Riven
             charMdl.invisibilityCount = 0;
             charMdl.temporaryOverlays = new List<TemporaryOverlay>();
 
-            TeamComponent teamComp = null;
-            if (rivenPrefab.GetComponent<TeamComponent>() != null)
-                teamComp = rivenPrefab.GetComponent<TeamComponent>();
-            else
-                teamComp = rivenPrefab.GetComponent<TeamComponent>();
+            TeamComponent teamComp = rivenPrefab.GetComponent<TeamComponent>();
             teamComp.hideAllyCardDisplay = false;
             teamComp.teamIndex = TeamIndex.None;
 

@@ -98,9 +98,6 @@ namespace EntityStates.RivenQState
                 case 3:
                     this.attackDuration = GroundLight.baseComboAttackDuration / attackSpeedStat;
                     base.PlayAnimation("FullBody, Override", "ExampleSurvivorQ3", "ExampleSurvivorQ.playbackRate", this.attackDuration);
-
-                    Transform modelTransform = this.modelLocator.modelBaseTransform;
-                    
                     AkSoundEngine.PostEvent(1618416665, base.gameObject);
                     AkSoundEngine.PostEvent(2371235202, base.gameObject);
                     dmgCheckDelay = 0.15f;
