@@ -418,8 +418,6 @@ namespace RoR2
         }
 
         public TeamIndex teamIndex => this.healthComponent.GetComponent<TeamComponent>().teamIndex;
-
-        public Collider collider => this.GetComponent<Collider>();
     }
 
     public class FootstepHandler : MonoBehaviour
