@@ -668,12 +668,6 @@ namespace RoR2.Skills
             public ViewablesCatalog.Node viewableNode;
         }
     }
-
-    public static class SkillCatalog
-    {
-        public static readonly List<SkillDef> skillDefs = new List<SkillDef>();
-        public static readonly List<SkillFamily> skillFamilies = new List<SkillFamily>();
-    }
 }
 
 namespace RoR2.Networking
